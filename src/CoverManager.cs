@@ -335,6 +335,8 @@ public class CoverManager : MonoBehaviour
 	public void PopUpStorePanelButtonHandler()
 	{
 		AudioManager.Instance.PlaySound("Click");
+		StartCoroutine(BlurCanvasCoroutine());
+		StartCoroutine(ShowStorePanelCoroutine());
 	}
 
 	public void CloseStorePanelButtonHandler()

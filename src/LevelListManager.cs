@@ -126,6 +126,7 @@ public class LevelListManager : MonoBehaviour {
         backButton.GetComponent<Button>().enabled = true;
 
         ResizeTextOfRateGamePanel();
+        CheckAndShowRateGamePanel();
     }
 
     /// <summary>

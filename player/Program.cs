@@ -1,0 +1,106 @@
+// The player: does the engine's run-time part for the game. It registers the scene builders, loads
+// "Cover", then reads one command a line from standard input until it ends:
+//   tap NAME | swipe up|down|left|right | wait SECONDS | show
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        Start(args.Length > 0 ? args[0] : "playerprefs.txt");
+        string line;
+        while ((line = Console.ReadLine()) != null) {
+            if (line.Trim().Length > 0) Console.Write(Execute(line));
+        }
+    }
+
+    /// <summary>Opens the preferences file, registers the scenes, starts the services and loads Cover.</summary>
+    public static void Start(string prefsFile)
+    {
+        PlayerPrefs.Open(prefsFile);
+        Scenes.Register();
+        new GameObject("AdServices").AddComponent<AdServices>();
+        Runtime.LoadScene("Cover");
+    }
+
+    /// <summary>Runs one command and returns what it prints.</summary>
+    public static string Execute(string line)
+    {
+        string[] words = line.Trim().Split(' ', 2);
+        string argument = words.Length > 1 ? words[1].Trim() : "";
+        switch (words[0]) {
+            case "tap":
+                string result = Tap(argument);
+                Runtime.Run(3f);
+                return result;
+            case "swipe":
+                return Swipe(argument);
+            case "wait":
+                Runtime.Run(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture));
+                return "";
+            case "show":
+                return Show();
+            default:
+                return "unknown command: " + line + "\n";
+        }
+    }
+
+    static string Tap(string name)
+    {
+        GameObject go = Runtime.Objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy &&
+            (o.GetComponent<Button>() != null || o.GetComponent<Toggle>() != null));
+        if (go == null) return "no active button or toggle named " + name + "\n";
+        Toggle toggle = go.GetComponent<Toggle>();
+        if (toggle != null) {
+            toggle.isOn = true;
+            return "";
+        }
+        Button button = go.GetComponent<Button>();
+        if (!button.enabled) return name + " is disabled\n";
+        button.onClick.Invoke();
+        return "";
+    }
+
+    static readonly Dictionary<string, Vector2> directions = new Dictionary<string, Vector2> {
+        { "up", new Vector2(0, 200) }, { "down", new Vector2(0, -200) }, { "left", new Vector2(-200, 0) }, { "right", new Vector2(200, 0) },
+    };
+
+    /// <summary>A mouse drag from the middle of the board's touch area, over three frames.</summary>
+    static string Swipe(string direction)
+    {
+        if (!directions.TryGetValue(direction, out Vector2 delta)) return "swipe up, down, left or right\n";
+        Vector2 start = Scenes.SwipeStart;
+        Input.SetMouse(start, true);
+        Runtime.Frame();
+        Input.SetMouse(start + delta, true);
+        Runtime.Frame();
+        Input.SetMouse(start + delta, false);
+        Runtime.Frame();
+        Runtime.Run(3f);
+        return "";
+    }
+
+    /// <summary>The scene's name, the board, every active Text that is not empty and every active Animator.</summary>
+    public static string Show()
+    {
+        var s = new StringBuilder();
+        s.AppendLine("scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Tile[] tiles = UnityEngine.Object.FindObjectsOfType<Tile>();
+        foreach (var row in tiles.GroupBy(t => t.indRow).OrderBy(g => g.Key))
+            s.AppendLine("board: " + string.Join(" ", row.OrderBy(t => t.indCol).Select(t => t.Number.ToString().PadLeft(3))));
+        foreach (GameObject go in Runtime.Objects.Where(o => o.activeInHierarchy)) {
+            Text text = go.GetComponent<Text>();
+            if (text != null && text.text.Length > 0) s.AppendLine(go.name + ": " + text.text.Replace("\n", " / "));
+        }
+        var animators = Runtime.Objects.Where(o => o.activeInHierarchy && o.GetComponent<Animator>() != null)
+            .Select(o => o.name + ": " + o.GetComponent<Animator>().CurrentState);
+        foreach (var same in animators.GroupBy(a => a))
+            s.AppendLine(same.Count() > 1 ? same.Key + " (x" + same.Count() + ")" : same.Key);
+        return s.ToString();
+    }
+}
