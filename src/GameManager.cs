@@ -372,7 +372,7 @@ public class GameManager : MonoBehaviour
     void ChangeButtonColorAndEnabled(GameObject button, Color color, bool enabled)
     {
         button.GetComponent<Button>().enabled = enabled;
-        button.GetComponentInChildren<Image>().color = color;
+        button.GetComponentInChildren<Image>(true).color = color;
         Text[] textColor = button.GetComponentsInChildren<Text>();
         for (int i = 0; i < textColor.Length; i++) {
             textColor[i].color = color;

@@ -59,6 +59,8 @@ namespace UnityEngine
             }
             foreach (GameObject go in objects.Where(go => go.transform.parent is null).ToList())
                 Activate(go);
+            // What Awake destroyed goes before any Start, as in the engine.
+            DestroyQueued();
         }
 
         /// <summary>Destroys every object, the kept ones too, and stops every coroutine.</summary>

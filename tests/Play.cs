@@ -49,10 +49,26 @@ public sealed class Play : IDisposable
     /// <summary>Runs the commands; returns what the last one printed.</summary>
     public string Do(params string[] commands)
     {
-        return commands.Select(Program.Execute).LastOrDefault();
+        string output = null;
+        foreach (string command in commands) {
+            output = Program.Execute(command);
+            Assert.Empty(Runtime.Errors);
+        }
+        return output;
     }
 
     public string Show() { return Program.Execute("show"); }
+
+    int[,] levelOneBoard;
+
+    /// <summary>Opens level 1 from the level list with this board as its blueprint (the data is restored at the end).</summary>
+    public void PlayBoard(int[,] board)
+    {
+        int[,] blueprint = new Level { Id = 1 }.BluePrint;
+        levelOneBoard = (int[,])blueprint.Clone();
+        Array.Copy(board, blueprint, board.Length);
+        Do("tap LevelListButton", "tap Level1");
+    }
 
     /// <summary>The "Name: value" line of show for this object, or null.</summary>
     public string Line(string name)
@@ -75,6 +91,6 @@ public sealed class Play : IDisposable
     {
         Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
         File.Delete(PrefsFile);
-        Assert.Empty(Runtime.Errors);
+        if (levelOneBoard != null) Array.Copy(levelOneBoard, new Level { Id = 1 }.BluePrint, levelOneBoard.Length);
     }
 }
