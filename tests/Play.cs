@@ -76,6 +76,9 @@ public sealed class Play : IDisposable
         return Show().Split('\n').FirstOrDefault(l => l.StartsWith(name + ": "));
     }
 
+    /// <summary>The state of the animator on the active object of this name.</summary>
+    public static string State(string name) { return Find<Animator>(name).CurrentState; }
+
     public int[,] Board()
     {
         var board = new int[6, 6];
