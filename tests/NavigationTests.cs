@@ -1,0 +1,75 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class NavigationTests
+{
+    static string Scene(Play play) { return play.Show().Split('\n')[0]; }
+
+    [Fact]
+    public void ButtonsLeadBetweenTheScenesAndTheListKeepsItsScrollPosition()
+    {
+        using var play = new Play("CurrentProgressLevel=4");
+        play.Do("tap TutorialButton");
+        Assert.Equal("scene: Tutorial", Scene(play));
+        play.Do("tap BackButton", "tap PlayButton");
+        Assert.Equal("scene: Main", Scene(play));
+        Assert.Equal("LevelNumberText: 4", play.Line("LevelNumberText"));
+        play.Do("tap BackButton");
+        Assert.Equal("scene: LevelList", Scene(play));
+        Play.Find<ScrollRect>("LevelScroll").verticalNormalizedPosition = 0.4f;
+        play.Do("tap Level3");
+        Assert.Equal("LevelNumberText: 3", play.Line("LevelNumberText"));
+        play.Do("tap BackButton");
+        Assert.Equal(0.4f, Play.Find<ScrollRect>("LevelScroll").verticalNormalizedPosition);
+        play.Do("tap BackButton");
+        Assert.Equal("scene: Cover", Scene(play));
+        Assert.Equal("Idle", Play.State("Panel"));
+    }
+
+    [Fact]
+    public void LevelListLocksLevelsPastProgressAndMarksClearsAndGoals()
+    {
+        using var play = new Play("Level_1_Clear=1", "Level_1_Goal=1", "Level_2_Clear=1", "CurrentProgressLevel=3");
+        play.Do("tap LevelListButton");
+        LevelButton level1 = Play.Find<LevelButton>("Level1"), level2 = Play.Find<LevelButton>("Level2");
+        Assert.True(level1.ClearMark.enabled && level1.GoalMark.enabled);
+        Assert.True(level2.ClearMark.enabled && !level2.GoalMark.enabled);
+        Assert.True(Play.Find<Button>("Level3").enabled);
+        Assert.Equal(new Color32(200, 200, 200, 255), (Color32)Play.Find<Image>("Level4").color);
+        Assert.Equal("Level4 is disabled\n", play.Do("tap Level4"));
+        Assert.True(Play.Find<Button>("BackButton").enabled);
+    }
+
+    [Fact]
+    public void RatePromptShowsOnceInTheProgressBracketWhenComingBackFromMain()
+    {
+        using var play = new Play("CurrentProgressLevel=12");
+        play.Do("tap LevelListButton");
+        Assert.Equal("OutIdle", Play.State("RateGamePanel"));
+        play.Do("tap Level1", "tap BackButton");
+        Assert.Equal("Idle", Play.State("RateGamePanel"));
+        Assert.Equal("BackButton is disabled\n", play.Do("tap BackButton"));
+        play.Do("tap RateCloseButton");
+        Assert.Equal("OutIdle", Play.State("RateGamePanel"));
+        Assert.Equal(5, play.Pref("RemindRateCount"));
+        play.Do("tap Level1", "tap BackButton");
+        Assert.Equal("OutIdle", Play.State("RateGamePanel"));
+    }
+
+    [Fact]
+    public void RateAndNoOnThePromptStopItForGood()
+    {
+        foreach (string answer in new[] { "RateButton", "NoButton" }) {
+            using var play = new Play("CurrentProgressLevel=30");
+            play.Do("tap LevelListButton", "tap Level1", "tap BackButton");
+            Assert.Equal("Idle", Play.State("RateGamePanel"));
+            play.Do("tap " + answer);
+            Assert.Equal("OutIdle", Play.State("RateGamePanel"));
+            Assert.Equal(0, play.Pref("RemindRateCount"));
+            Assert.Equal(answer == "RateButton", play.Output.ToString().Contains("open URL: market://details?id=com.RenreRex.Game1121"));
+            play.Do("tap Level1", "tap BackButton");
+            Assert.Equal("OutIdle", Play.State("RateGamePanel"));
+        }
+    }
+}
