@@ -27,6 +27,7 @@ public class DataTests
             Assert.Equal("ClearPanel: Idle", play.Line("ClearPanel"));
             Assert.Equal("StepCountText: " + paths[0].Length, play.Line("StepCountText"));
             if (lastLevel && k == 0) {
+                play.Do("wait 2");
                 Assert.Equal("AllLevelsClearPanel: Idle", play.Line("AllLevelsClearPanel"));
                 play.Do("tap AllLevelsClearCloseButton");
                 Assert.Equal("AllGoalsAchievePanel: Idle", play.Line("AllGoalsAchievePanel"));
