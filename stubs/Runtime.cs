@@ -63,7 +63,7 @@ namespace UnityEngine
             DestroyQueued();
         }
 
-        /// <summary>Destroys every object, the kept ones too, and stops every coroutine.</summary>
+        /// <summary>Destroys every object, the kept ones too, stops every coroutine and sets the clock back to 0.</summary>
         public static void Reset()
         {
             foreach (GameObject go in objects.ToList()) go.persistent = false;
@@ -73,6 +73,7 @@ namespace UnityEngine
             coroutines.Clear();
             pendingLoad = null;
             activeScene = "";
+            frameCount = 0;
             Errors.Clear();
         }
 
