@@ -20,9 +20,9 @@ public class DataTests
         for (int k = 0; k < paths.Length; k++) {
             if (k > 0) play.Do("tap RestartButtonOnPopUI");
             Assert.Equal(paths[0].Length, paths[k].Length);
-            foreach (char move in paths[k]) {
+            foreach (string swipe in Play.Swipes(paths[k])) {
                 Assert.Equal("ClearPanel: OutIdle", play.Line("ClearPanel"));
-                play.Do("swipe " + new[] { "up", "down", "left", "right" }["UDLR".IndexOf(move)]);
+                play.Do(swipe);
             }
             Assert.Equal("ClearPanel: Idle", play.Line("ClearPanel"));
             Assert.Equal("StepCountText: " + paths[0].Length, play.Line("StepCountText"));

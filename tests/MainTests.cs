@@ -5,12 +5,6 @@ using Xunit;
 
 public class MainTests
 {
-    /// <summary>The swipe commands of a path of letters U, D, L, R.</summary>
-    static string[] Swipes(string path)
-    {
-        return path.Select(move => "swipe " + new[] { "up", "down", "left", "right" }["UDLR".IndexOf(move)]).ToArray();
-    }
-
     /// <summary>Level 1 after its first move left (column 0) or right (column 5): the 1, the ∧ and the 2 in that column.</summary>
     static int[,] LevelOneInColumn(int col)
     {
@@ -36,7 +30,7 @@ public class MainTests
         using var play = OpenLevelOne();
         Assert.Equal("no active button or toggle named NextLevelButton\n", play.Do("tap NextLevelButton"));
 
-        play.Do(Swipes("RLD"));
+        play.Do(Play.Swipes("RLD"));
         Assert.Equal("ClearPanel: Idle", play.Line("ClearPanel"));
         Assert.Contains("\nClearFrameImage: OutIdle\nAchieveClearImage: Idle\nGoalFrameImage: ImageIdle\n", play.Show());
         Assert.Equal("BestStepsText: Best: 3 steps", play.Line("BestStepsText"));
@@ -48,7 +42,7 @@ public class MainTests
         Assert.Equal("RateGamePanel: OutIdle", play.Line("RateGamePanel"));
 
         play.Do("tap RestartButtonOnPopUI");
-        play.Do(Swipes("LD"));
+        play.Do(Play.Swipes("LD"));
         Assert.Contains("\nClearFrameImage: Idle\nAchieveClearImage: ImageIdle\nGoalFrameImage: OutIdle\nAchieveGoalImage: Idle\n", play.Show());
         Assert.Equal("BestStepsText: Best: 2 steps", play.Line("BestStepsText"));
         Assert.Equal(2, play.Pref("level_1_BS"));
@@ -82,7 +76,7 @@ public class MainTests
         Assert.Equal(levelOne, play.Board());
         Assert.Equal("StepCountText: 0", play.Line("StepCountText"));
 
-        play.Do(Swipes("LD"));
+        play.Do(Play.Swipes("LD"));
         Assert.Equal("ClearPanel: Idle", play.Line("ClearPanel"));
         play.Do("tap RestartButtonOnPopUI");
         Assert.Equal("ClearPanel: OutIdle", play.Line("ClearPanel"));
@@ -94,7 +88,7 @@ public class MainTests
     public void NextOnTheClearPanelAndThePreviousAndNextArrowsOpenThoseLevels()
     {
         using var play = OpenLevelOne();
-        play.Do(Swipes("LD"));
+        play.Do(Play.Swipes("LD"));
         play.Do("tap NextButtonOnPopUI");
         Assert.Equal("ClearPanel: OutIdle", play.Line("ClearPanel"));
         Assert.Equal("LevelNumberText: 2", play.Line("LevelNumberText"));
@@ -152,7 +146,7 @@ public class MainTests
     public void AClearWhoseMovesStartLikeAStoredPathUnlocksThatManyStepsOnce()
     {
         using var play = OpenLevelOne();
-        play.Do(Swipes("LRLD"));    // starts like "LD" and "LU": one step
+        play.Do(Play.Swipes("LRLD"));    // starts like "LD" and "LU": one step
         Assert.Equal(1, play.Pref("level_1_UHS"));
         Assert.Equal(0, play.Pref("level_1_MMCPI"));
         Assert.Equal("UnlockHintStepCountText: 1/2", play.Line("UnlockHintStepCountText"));
@@ -160,7 +154,7 @@ public class MainTests
         Assert.Contains("\nUnlockedStepsText: Idle\n", play.Show());
 
         play.Do("tap RestartButtonOnPopUI");
-        play.Do(Swipes("RLD"));     // one step of "RD": no more than before
+        play.Do(Play.Swipes("RLD"));     // one step of "RD": no more than before
         Assert.Equal(1, play.Pref("level_1_UHS"));
         Assert.Equal(0, play.Pref("level_1_MMCPI"));
         Assert.Contains("\nUnlockedStepsText: ImageIdle\n", play.Show());
@@ -172,7 +166,7 @@ public class MainTests
         using var play = new Play("CurrentProgressLevel=5");
         play.Do("tap PlayButton");
         Assert.Equal("LevelNumberText: 5", play.Line("LevelNumberText"));
-        play.Do(Swipes(new Level { Id = 5 }.stepPath[0]));
+        play.Do(Play.Swipes(new Level { Id = 5 }.stepPath[0]));
         play.Do("wait 1");
         Assert.Equal("RateGamePanel: Idle", play.Line("RateGamePanel"));
 

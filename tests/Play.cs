@@ -59,6 +59,12 @@ public sealed class Play : IDisposable
 
     public string Show() { return Program.Execute("show"); }
 
+    /// <summary>The swipe commands of a stored path of letters U, D, L, R.</summary>
+    public static string[] Swipes(string path)
+    {
+        return path.Select(move => "swipe " + new[] { "up", "down", "left", "right" }["UDLR".IndexOf(move)]).ToArray();
+    }
+
     int[,] levelOneBoard;
 
     /// <summary>Opens level 1 from the level list with this board as its blueprint (the data is restored at the end).</summary>
