@@ -93,7 +93,7 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return Runtime.objects.Where(go => !go.IsDestroyed && go.activeInHierarchy)
+            return Runtime.objects.Where(go => go.activeInHierarchy)
                 .SelectMany(go => go.components.OfType<T>()).ToArray();
         }
     }
@@ -168,7 +168,7 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
-            return Runtime.objects.FirstOrDefault(go => !go.destroyed && go.name == name && go.activeInHierarchy);
+            return Runtime.objects.FirstOrDefault(go => go.name == name && go.activeInHierarchy);
         }
     }
 

@@ -13,6 +13,7 @@ namespace UnityEngine
     {
         public const float FrameTime = 1f / 60f;
 
+        // Destroyed objects leave this list at once, so it holds only live ones.
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<GameObject> destroyQueue = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -29,7 +30,7 @@ namespace UnityEngine
         public static readonly List<Exception> Errors = new List<Exception>();
 
         /// <summary>The live objects of the loaded scenes, in creation order.</summary>
-        public static IEnumerable<GameObject> Objects { get { return objects.Where(go => !go.destroyed); } }
+        public static IEnumerable<GameObject> Objects { get { return objects; } }
 
         public static void RegisterScene(string name, Action builder) { builders[name] = builder; }
 
@@ -90,20 +91,20 @@ namespace UnityEngine
             Input.NextFrame();
             foreach (MonoBehaviour mb in Behaviours().Where(mb => mb.live && !mb.started).ToList()) {
                 mb.started = true;
-                if (IsLive(mb)) {
+                if (mb.live) {
                     object result = Call(mb, "Start");
                     if (result is IEnumerator routine) StartCoroutine(mb, routine);
                 }
             }
             foreach (MonoBehaviour mb in Behaviours().Where(mb => mb.started).ToList())
-                if (IsLive(mb)) Call(mb, "Update");
+                if (mb.live) Call(mb, "Update");
             foreach (Coroutine c in coroutines.ToList()) {
                 if (c.done || c.yieldedFrame >= frameCount || Time.time < c.resumeAt) continue;
                 Step(c);
             }
             coroutines.RemoveAll(c => c.done);
             foreach (MonoBehaviour mb in Behaviours().Where(mb => mb.started).ToList())
-                if (IsLive(mb)) Call(mb, "OnGUI");
+                if (mb.live) Call(mb, "OnGUI");
             DestroyQueued();
             if (pendingLoad != null && pendingLoad.allowSceneActivation) {
                 AsyncOperation op = pendingLoad;
@@ -115,10 +116,8 @@ namespace UnityEngine
 
         static IEnumerable<MonoBehaviour> Behaviours()
         {
-            return objects.Where(go => !go.destroyed).SelectMany(go => go.components.OfType<MonoBehaviour>());
+            return objects.SelectMany(go => go.components.OfType<MonoBehaviour>());
         }
-
-        static bool IsLive(MonoBehaviour mb) { return mb.live && !mb.gameObject.destroyed; }
 
         /// <summary>Awake and OnEnable for the behaviours of this tree that are now active.</summary>
         internal static void Activate(GameObject root)
