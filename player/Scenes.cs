@@ -178,8 +178,10 @@ public static class Scenes
 
         Transform language = Make("LanguagePanel", panel, typeof(Animator)).transform;
         LanguageManager languages = language.gameObject.AddComponent<LanguageManager>();
+        ToggleGroup languageGroup = language.gameObject.AddComponent<ToggleGroup>();
         languages.languageToggle = new[] { "English", "Simplified Chinese" }.Select(name => {
             Toggle toggle = Make(name, language).AddComponent<Toggle>();
+            toggle.group = languageGroup;
             toggle.onValueChanged.AddListener(on => { if (on) languages.SelectLanguage(name); });
             return toggle;
         }).ToArray();
@@ -187,13 +189,16 @@ public static class Scenes
 
         Transform wallColor = Make("WallColorPanel", panel, typeof(Animator)).transform;
         wallColor.gameObject.AddComponent<ColorToggleManager>();
+        ToggleGroup colorGroup = wallColor.gameObject.AddComponent<ToggleGroup>();
         for (int i = 0; i < 9; i++) {
             GameObject go = Make("Color" + i, wallColor, typeof(Image));
             go.GetComponent<Image>().color = new Color32((byte)(i * 25), 80, 160, 255);
             Make("SecondColor", go.transform, typeof(Image)).GetComponent<Image>().color = new Color32((byte)(i * 25), 120, 200, 255);
             ColorSelector selector = go.AddComponent<ColorSelector>();
             selector.colorId = i;
-            go.AddComponent<Toggle>().onValueChanged.AddListener(on => { if (on) selector.OnToggle(); });
+            Toggle toggle = go.AddComponent<Toggle>();
+            toggle.group = colorGroup;
+            toggle.onValueChanged.AddListener(on => { if (on) selector.OnToggle(); });
         }
         MakeButton("WallColorBackButton", wallColor, cover.SwitchWallColorToMainPanelButtonHandler);
 

@@ -1,5 +1,6 @@
 // Engine stand-in: the UI components the game reads and writes. Nothing is drawn; the player's
 // "show" prints the texts.
+using System.Collections.Generic;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -38,18 +39,36 @@ namespace UnityEngine.UI
         }
 
         bool value;
+        ToggleGroup toggleGroup;
 
         public ToggleEvent onValueChanged = new ToggleEvent();
 
-        /// <summary>Setting a new value raises onValueChanged.</summary>
+        public ToggleGroup group {
+            get { return toggleGroup; }
+            set {
+                toggleGroup?.toggles.Remove(this);
+                toggleGroup = value;
+                toggleGroup?.toggles.Add(this);
+            }
+        }
+
+        /// <summary>Setting a new value raises onValueChanged; one turned on first turns the others of its group off.</summary>
         public bool isOn {
             get { return value; }
             set {
                 if (this.value == value) return;
                 this.value = value;
+                if (value && toggleGroup != null)
+                    foreach (Toggle other in toggleGroup.toggles.ToArray())
+                        if (other != this) other.isOn = false;
                 onValueChanged.Invoke(value);
             }
         }
+    }
+
+    public class ToggleGroup : MonoBehaviour
+    {
+        internal readonly List<Toggle> toggles = new List<Toggle>();
     }
 
     public class ScrollRect : MonoBehaviour

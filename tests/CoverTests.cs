@@ -63,7 +63,9 @@ public class CoverTests
     public void ChosenLanguageTranslatesTheTutorialAndTheLevelTitleAndIsKept()
     {
         using var play = new Play();
-        play.Do("tap LanguageButton", "tap Simplified Chinese");
+        play.Do("tap LanguageButton", "tap Simplified Chinese", "tap English", "tap LanguageBackButton", "tap StoreButton");
+        Assert.Equal("PlayerHintPointsText: You have 10 hint points", play.Line("PlayerHintPointsText"));
+        play.Do("tap StoreCloseButton", "tap LanguageButton", "tap Simplified Chinese");
         Assert.Equal("Simplified Chinese", LeanLocalization.CurrentLanguage);
         play.Restart();
         Assert.True(Play.Find<Toggle>("Simplified Chinese").isOn);
@@ -80,8 +82,10 @@ public class CoverTests
         using var play = new Play();
         play.Do("tap WallColorButton", "tap Color3");
         Assert.Equal(3, play.Pref("PlayerSelectColor"));
-        Color32 first = Play.Find<Image>("Color3").color;
-        Color32 second = GameObject.Find("Color3").transform.Find("SecondColor").GetComponent<Image>().color;
+        play.Do("tap Color0");
+        Assert.Equal(0, play.Pref("PlayerSelectColor"));
+        Color32 first = Play.Find<Image>("Color0").color;
+        Color32 second = GameObject.Find("Color0").transform.Find("SecondColor").GetComponent<Image>().color;
         play.Restart();
         play.Do("tap TutorialButton");
         for (int page = 1; page < 8; page++) play.Do("tap NextPageButton");
