@@ -52,9 +52,11 @@ public static class Program
 
     static string Tap(string name)
     {
-        GameObject go = Runtime.Objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy &&
-            (o.GetComponent<Button>() != null || o.GetComponent<Toggle>() != null));
-        if (go == null) return "no active button or toggle named " + name + "\n";
+        var named = Runtime.Objects.Where(o => o.name == name && o.activeInHierarchy &&
+            (o.GetComponent<Button>() != null || o.GetComponent<Toggle>() != null)).ToList();
+        if (named.Count == 0) return "no active button or toggle named " + name + "\n";
+        GameObject go = named.FirstOrDefault(Reachable);
+        if (go == null) return name + " can't be reached\n";
         Toggle toggle = go.GetComponent<Toggle>();
         if (toggle != null) {
             toggle.isOn = true;
@@ -64,6 +66,31 @@ public static class Program
         if (!button.enabled) return name + " is disabled\n";
         button.onClick.Invoke();
         return "";
+    }
+
+    /// <summary>Seen on screen: active, its canvas enabled, and no animator from it up to its root resting in OutIdle.</summary>
+    static bool Visible(GameObject go)
+    {
+        if (!go.activeInHierarchy) return false;
+        for (Transform t = go.transform; t != null; t = t.parent) {
+            Canvas canvas = t.GetComponent<Canvas>();
+            Animator animator = t.GetComponent<Animator>();
+            if (canvas != null && !canvas.enabled || animator != null && animator.CurrentState == "OutIdle") return false;
+        }
+        return true;
+    }
+
+    /// <summary>Touchable: seen, and not under its canvas's active AirWallPanel unless it sits on that panel.</summary>
+    static bool Reachable(GameObject go)
+    {
+        if (!Visible(go)) return false;
+        Transform canvas = go.transform;
+        while (canvas != null && canvas.GetComponent<Canvas>() == null) canvas = canvas.parent;
+        Transform wall = canvas?.Find("AirWallPanel");
+        if (wall == null || !wall.gameObject.activeSelf) return true;
+        for (Transform t = go.transform; t != null; t = t.parent)
+            if (t == wall) return true;
+        return false;
     }
 
     static readonly Dictionary<string, Vector2> directions = new Dictionary<string, Vector2> {
@@ -85,7 +112,7 @@ public static class Program
         return "";
     }
 
-    /// <summary>The scene's name, the board, every active Text that is not empty and every active Animator.</summary>
+    /// <summary>The scene's name, the board, every Text that is seen and not empty, and every active Animator.</summary>
     public static string Show()
     {
         var s = new StringBuilder();
@@ -93,7 +120,7 @@ public static class Program
         Tile[] tiles = UnityEngine.Object.FindObjectsOfType<Tile>();
         foreach (var row in tiles.GroupBy(t => t.indRow).OrderBy(g => g.Key))
             s.AppendLine("board: " + string.Join(" ", row.OrderBy(t => t.indCol).Select(t => t.Number.ToString().PadLeft(3))));
-        foreach (GameObject go in Runtime.Objects.Where(o => o.activeInHierarchy)) {
+        foreach (GameObject go in Runtime.Objects.Where(Visible)) {
             Text text = go.GetComponent<Text>();
             if (text != null && text.text.Length > 0) s.AppendLine(go.name + ": " + text.text.Replace("\n", " / "));
         }

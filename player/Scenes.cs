@@ -267,6 +267,8 @@ public static class Scenes
     static void ExtraLevelList()
     {
         MakeList("ExtraLevel", 50, load => load.LoadExtraLevelScene, out _);
+        // This screen has no pop-up, so its air wall rests inactive.
+        GameObject.Find("AirWallPanel").SetActive(false);
         GameObject.Find("GameController").AddComponent<ExtraLevelListManager>();
     }
 

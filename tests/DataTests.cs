@@ -29,6 +29,7 @@ public class DataTests
             if (lastLevel && k == 0) {
                 play.Do("wait 2");
                 Assert.Equal("AllLevelsClearPanel: Idle", play.Line("AllLevelsClearPanel"));
+                Assert.Equal("BackButton can't be reached\n", play.Do("tap BackButton"));
                 play.Do("tap AllLevelsClearCloseButton");
                 Assert.Equal("AllGoalsAchievePanel: Idle", play.Line("AllGoalsAchievePanel"));
                 play.Do("tap AllGoalsAchieveCloseButton");
@@ -52,7 +53,7 @@ public class DataTests
             if (id < 100) play.Do("tap NextButtonOnPopUI");
         }
         // Back on the list with progress at 100, the rate prompt of that bracket comes first.
-        play.Do("tap BackButton", "tap RateCloseButton", "tap BackButton");
+        play.Do("tap RestartButtonOnPopUI", "tap BackButton", "tap RateCloseButton", "tap BackButton");
 
         // All 100 levels cleared with their goals: the licence comes from the game's own rule.
         Assert.Equal(1, play.Pref("LicenseOfExtraLevel01"));
@@ -66,7 +67,7 @@ public class DataTests
             AssertKnownValues(ExtraLevel.level.BluePrint);
             PlayEveryPath(play, ExtraLevel.level.stepPath, "Extra_Level_01_" + id + "_Clear", "Extra_Level_01_" + id + "_Goal", id == 50);
             if (id == 1) {
-                play.Do("tap BackButton");
+                play.Do("tap RestartButtonOnPopUI", "tap BackButton");
                 Assert.True(Play.Find<LevelButton>("ExtraLevel1").ClearMark.enabled);
                 Assert.True(Play.Find<LevelButton>("ExtraLevel1").GoalMark.enabled);
                 Assert.False(Play.Find<LevelButton>("ExtraLevel3").Button.enabled);

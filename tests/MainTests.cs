@@ -91,6 +91,7 @@ public class MainTests
         play.Do(Play.Swipes("LD"));
         play.Do("tap NextButtonOnPopUI");
         Assert.Equal("ClearPanel: OutIdle", play.Line("ClearPanel"));
+        Assert.Equal("NextButtonOnPopUI can't be reached\n", play.Do("tap NextButtonOnPopUI"));
         Assert.Equal("LevelNumberText: 2", play.Line("LevelNumberText"));
         Assert.Equal(new Level { Id = 2 }.BluePrint, play.Board());
 

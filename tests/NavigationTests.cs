@@ -49,7 +49,7 @@ public class NavigationTests
         Assert.Equal("OutIdle", Play.State("RateGamePanel"));
         play.Do("tap Level1", "tap BackButton");
         Assert.Equal("Idle", Play.State("RateGamePanel"));
-        Assert.Equal("BackButton is disabled\n", play.Do("tap BackButton"));
+        Assert.Equal("BackButton can't be reached\n", play.Do("tap BackButton"));
         play.Do("tap RateCloseButton");
         Assert.Equal("OutIdle", Play.State("RateGamePanel"));
         Assert.Equal(5, play.Pref("RemindRateCount"));
