@@ -112,7 +112,10 @@ public static class Program
         return "";
     }
 
-    /// <summary>The scene's name, the board, every Text that is seen and not empty, and every active Animator.</summary>
+    /// <summary>
+    /// The scene's name, the board, the level buttons of a list on one line, every other Text that is
+    /// seen and not empty, the labels drawn in the last frame and every active Animator.
+    /// </summary>
     public static string Show()
     {
         var s = new StringBuilder();
@@ -120,10 +123,15 @@ public static class Program
         Tile[] tiles = UnityEngine.Object.FindObjectsOfType<Tile>();
         foreach (var row in tiles.GroupBy(t => t.indRow).OrderBy(g => g.Key))
             s.AppendLine("board: " + string.Join(" ", row.OrderBy(t => t.indCol).Select(t => t.Number.ToString().PadLeft(3))));
-        foreach (GameObject go in Runtime.Objects.Where(Visible)) {
+        LevelButton[] levels = UnityEngine.Object.FindObjectsOfType<LevelButton>().Where(b => Visible(b.gameObject)).ToArray();
+        if (levels.Length > 0)
+            s.AppendLine("levels: " + string.Join(", ", levels.Select(b => b.Text.text + (b.Button.enabled ? "" : " locked") +
+                (b.ClearMark.enabled ? " clear" : "") + (b.GoalMark.enabled ? " goal" : ""))));
+        foreach (GameObject go in Runtime.Objects.Where(o => Visible(o) && o.transform.parent?.GetComponent<LevelButton>() == null)) {
             Text text = go.GetComponent<Text>();
             if (text != null && text.text.Length > 0) s.AppendLine(go.name + ": " + text.text.Replace("\n", " / "));
         }
+        foreach (string label in Runtime.Labels) s.AppendLine("label: " + label);
         var animators = Runtime.Objects.Where(o => o.activeInHierarchy && o.GetComponent<Animator>() != null)
             .Select(o => o.name + ": " + o.GetComponent<Animator>().CurrentState);
         foreach (var same in animators.GroupBy(a => a))

@@ -193,7 +193,7 @@ namespace UnityEngine
 
     public static class GUI
     {
-        public static void Label(Rect position, string text, GUIStyle style) { }
+        public static void Label(Rect position, string text, GUIStyle style) { Runtime.Labels.Add(text); }
     }
 
     public static class Debug

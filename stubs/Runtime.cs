@@ -29,6 +29,9 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by game code; each is also printed, as the engine's console would.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
 
+        /// <summary>The texts that GUI.Label drew in the last frame.</summary>
+        public static readonly List<string> Labels = new List<string>();
+
         /// <summary>The live objects of the loaded scenes, in creation order.</summary>
         public static IEnumerable<GameObject> Objects { get { return objects; } }
 
@@ -103,6 +106,7 @@ namespace UnityEngine
                 Step(c);
             }
             coroutines.RemoveAll(c => c.done);
+            Labels.Clear();
             foreach (MonoBehaviour mb in Behaviours().Where(mb => mb.started).ToList())
                 if (mb.live) Call(mb, "OnGUI");
             DestroyQueued();

@@ -68,9 +68,7 @@ public class DataTests
             PlayEveryPath(play, ExtraLevel.level.stepPath, "Extra_Level_01_" + id + "_Clear", "Extra_Level_01_" + id + "_Goal", id == 50);
             if (id == 1) {
                 play.Do("tap RestartButtonOnPopUI", "tap BackButton");
-                Assert.True(Play.Find<LevelButton>("ExtraLevel1").ClearMark.enabled);
-                Assert.True(Play.Find<LevelButton>("ExtraLevel1").GoalMark.enabled);
-                Assert.False(Play.Find<LevelButton>("ExtraLevel3").Button.enabled);
+                Assert.StartsWith("levels: 1 clear goal, 2, 3 locked,", play.Line("levels"));
                 play.Do("tap ExtraLevel2");
             } else if (id < 50) {
                 play.Do("tap NextButtonOnPopUI");

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -183,7 +182,6 @@ public class MainTests
     {
         using var play = OpenLevelOne();
         play.Do("wait 2");
-        FieldInfo fps = typeof(ShowFPS).GetField("fps", BindingFlags.Instance | BindingFlags.NonPublic);
-        Assert.InRange((float)fps.GetValue(Play.Find<ShowFPS>("GameController")), 58f, 62f);
+        Assert.InRange(float.Parse(play.Line("label").Substring("label: ".Length)), 58f, 62f);
     }
 }

@@ -32,10 +32,7 @@ public class NavigationTests
     {
         using var play = new Play("Level_1_Clear=1", "Level_1_Goal=1", "Level_2_Clear=1", "CurrentProgressLevel=3");
         play.Do("tap LevelListButton");
-        LevelButton level1 = Play.Find<LevelButton>("Level1"), level2 = Play.Find<LevelButton>("Level2");
-        Assert.True(level1.ClearMark.enabled && level1.GoalMark.enabled);
-        Assert.True(level2.ClearMark.enabled && !level2.GoalMark.enabled);
-        Assert.True(Play.Find<Button>("Level3").enabled);
+        Assert.StartsWith("levels: 1 clear goal, 2 clear, 3, 4 locked, 5 locked,", play.Line("levels"));
         Assert.Equal(new Color32(200, 200, 200, 255), (Color32)Play.Find<Image>("Level4").color);
         Assert.Equal("Level4 is disabled\n", play.Do("tap Level4"));
         Assert.True(Play.Find<Button>("BackButton").enabled);
