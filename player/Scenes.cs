@@ -245,7 +245,6 @@ public static class Scenes
         }
         MakeButton("BackButton", panel, load.LoadCoverScene);
         Make("RegularButtonPosition", canvas);
-        Make("AirWallPanel", canvas, typeof(Image));
         pop = MakeCanvas("PopCanvas");
         return load;
     }
@@ -253,6 +252,8 @@ public static class Scenes
     static void LevelList()
     {
         MakeList("Level", 100, load => load.LoadLevelScene, out Transform pop);
+        // Only this list raises an air wall over its canvas, under its rate pop-up.
+        Make("AirWallPanel", GameObject.Find("Canvas").transform, typeof(Image));
         GameObject controller = GameObject.Find("GameController");
         LevelListManager list = controller.AddComponent<LevelListManager>();
         RateGame rate = controller.AddComponent<RateGame>();
@@ -267,8 +268,6 @@ public static class Scenes
     static void ExtraLevelList()
     {
         MakeList("ExtraLevel", 50, load => load.LoadExtraLevelScene, out _);
-        // This screen has no pop-up, so its air wall rests inactive.
-        GameObject.Find("AirWallPanel").SetActive(false);
         GameObject.Find("GameController").AddComponent<ExtraLevelListManager>();
     }
 
