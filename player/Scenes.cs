@@ -297,9 +297,6 @@ public static class Scenes
         Transform panel = Make("Panel", canvas, typeof(Animator)).transform;
         MakeBoard(panel);
         controller.AddComponent<LevelTitle>().LevelTitleText = new[] { MakeText("LevelNumberText", panel), MakeText("LevelTitleText", panel) };
-        controller.AddComponent<StepCounter>().StepCountText = new[] { MakeText("StepCountText", panel), MakeText("ThisTurnStepsText", panel) };
-        controller.AddComponent<BestStepCounter>().BestStepCountText = new[] { MakeText("BestStepCountText", panel), MakeText("BestStepsText", panel) };
-        controller.AddComponent<ChallengeStepCounter>().ChallengeStepCountText = new[] { MakeText("ChallengeStepCountText", panel), MakeText("ChallengeStepsText", panel) };
         MakeButton("PreviousLevelButton", panel, game.PreviousLevelButtonHandler);
         MakeButton("NextLevelButton", panel, game.NextLevelButtonHandler);
         MakeButton("UndoButton", panel, game.UndoButtonHandler);
@@ -317,6 +314,9 @@ public static class Scenes
         Text unlockedSteps = MakeText("UnlockedStepsText", clear);
         unlockedSteps.gameObject.AddComponent<Animator>();
         controller.AddComponent<UnlockHintStep>().UnlockHintStepCountText = new[] { run.GetComponentInChildren<Text>(), unlockedSteps };
+        controller.AddComponent<StepCounter>().StepCountText = new[] { MakeText("StepCountText", panel), MakeText("ThisTurnStepsText", clear) };
+        controller.AddComponent<BestStepCounter>().BestStepCountText = new[] { MakeText("BestStepCountText", panel), MakeText("BestStepsText", clear) };
+        controller.AddComponent<ChallengeStepCounter>().ChallengeStepCountText = new[] { MakeText("ChallengeStepCountText", panel), MakeText("ChallengeStepsText", clear) };
         foreach (string name in new[] { "ClearFrameImage", "AchieveClearImage", "GoalFrameImage", "AchieveGoalImage" })
             Make(name, clear, typeof(Image), typeof(Animator));
         MakeButton("RunButtonOnPopUI", clear, game.RunUnlockedStepsButtonOnPopUI);

@@ -93,6 +93,8 @@ public class MainTests
         Assert.Equal("NextButtonOnPopUI can't be reached\n", play.Do("tap NextButtonOnPopUI"));
         Assert.Equal("LevelNumberText: 2", play.Line("LevelNumberText"));
         Assert.Equal(new Level { Id = 2 }.BluePrint, play.Board());
+        Assert.Equal("BestStepCountText: -", play.Line("BestStepCountText"));
+        Assert.Null(play.Line("BestStepsText"));
 
         play.Do("tap PreviousLevelButton");
         Assert.Equal("LevelNumberText: 1", play.Line("LevelNumberText"));
