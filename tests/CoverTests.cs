@@ -113,7 +113,7 @@ public class CoverTests
         using var play = new Play();
         play.Do("tap ExtraLevelsButton", "tap ExtraLevel01Button");
         Assert.Equal("PurchaseExtraLevel_01_Panel: Idle", play.Line("PurchaseExtraLevel_01_Panel"));
-        Assert.Equal("scene: Cover", play.Show().Split('\n')[0]);
+        Assert.Equal("scene: Cover", play.Scene());
         play.Do("tap PurchaseCloseButton");
         Assert.Equal("PurchaseExtraLevel_01_Panel: OutIdle", play.Line("PurchaseExtraLevel_01_Panel"));
         Assert.Equal(-1, play.Pref("LicenseOfExtraLevel01"));

@@ -59,7 +59,7 @@ public class DataTests
         Assert.Equal(1, play.Pref("LicenseOfExtraLevel01"));
         Assert.Equal("ExtraLevel01UnlockedPanel: Idle", play.Line("ExtraLevel01UnlockedPanel"));
         play.Do("tap UnlockedCloseButton", "tap ExtraLevelsButton", "tap ExtraLevel01Button");
-        Assert.Equal("scene: ExtraLevel_01_List", play.Show().Split('\n')[0]);
+        Assert.Equal("scene: ExtraLevel_01_List", play.Scene());
         Assert.Equal("ExtraLevel2 is disabled\n", play.Do("tap ExtraLevel2"));
         play.Do("tap ExtraLevel1");
         for (int id = 1; id <= 50; id++) {

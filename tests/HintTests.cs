@@ -33,7 +33,7 @@ public class HintTests
         using var play = new Play();    // the first launch grants 10 points
         Assert.Equal("ReceivePanel: Idle", play.Line("ReceivePanel"));
         play.Do("tap LevelListButton");
-        Assert.Equal("scene: LevelList", play.Show().Split('\n')[0]);
+        Assert.Equal("scene: LevelList", play.Scene());
         Assert.Equal("ReceivePanel: OutIdle", play.Line("ReceivePanel"));
     }
 }

@@ -4,26 +4,24 @@ using Xunit;
 
 public class NavigationTests
 {
-    static string Scene(Play play) { return play.Show().Split('\n')[0]; }
-
     [Fact]
     public void ButtonsLeadBetweenTheScenesAndTheListKeepsItsScrollPosition()
     {
         using var play = new Play("CurrentProgressLevel=4");
         play.Do("tap TutorialButton");
-        Assert.Equal("scene: Tutorial", Scene(play));
+        Assert.Equal("scene: Tutorial", play.Scene());
         play.Do("tap BackButton", "tap PlayButton");
-        Assert.Equal("scene: Main", Scene(play));
+        Assert.Equal("scene: Main", play.Scene());
         Assert.Equal("LevelNumberText: 4", play.Line("LevelNumberText"));
         play.Do("tap BackButton");
-        Assert.Equal("scene: LevelList", Scene(play));
+        Assert.Equal("scene: LevelList", play.Scene());
         Play.Find<ScrollRect>("LevelScroll").verticalNormalizedPosition = 0.4f;
         play.Do("tap Level3");
         Assert.Equal("LevelNumberText: 3", play.Line("LevelNumberText"));
         play.Do("tap BackButton");
         Assert.Equal(0.4f, Play.Find<ScrollRect>("LevelScroll").verticalNormalizedPosition);
         play.Do("tap BackButton");
-        Assert.Equal("scene: Cover", Scene(play));
+        Assert.Equal("scene: Cover", play.Scene());
         Assert.Equal("Idle", Play.State("Panel"));
     }
 

@@ -59,6 +59,9 @@ public sealed class Play : IDisposable
 
     public string Show() { return Program.Execute("show"); }
 
+    /// <summary>The first line of show: "scene: NAME".</summary>
+    public string Scene() { return Show().Split('\n')[0]; }
+
     /// <summary>The swipe commands of a stored path of letters U, D, L, R.</summary>
     public static string[] Swipes(string path)
     {
