@@ -225,6 +225,7 @@ public class CoverManager : MonoBehaviour
 			{
 				yield return null;
 			}
+			notGenerateTileCount = allTiles.Length;
 			StartCoroutine(GenerateTilesAndTileObjectsCoroutine(1));
 			while (notGenerateTileCount > 0)
 			{

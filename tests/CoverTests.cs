@@ -16,6 +16,16 @@ public class CoverTests
         Assert.Equal(10, play.Pref("PlayerHintPoints"));
         Assert.Equal(0, play.Pref("FirstLaunchGame"));
         Assert.Equal("ReceiveMessageText: You received 10 hint points!", play.Line("ReceiveMessageText"));
+
+        // The demo again with tiles popping in slower than the pauses before a move: the second row
+        // still moves only once all its tiles are there, and the demo ends in the menu.
+        PublicInfo.FirstLoadCover = true;
+        Runtime.LoadScene("Cover");
+        Object.FindObjectOfType<CoverManager>().waitBetweenGenerateTile = 1f;
+        Runtime.Run(10f);
+        Assert.Empty(Runtime.Errors);
+        Assert.Equal(new int[6, 6], play.Board());
+        Assert.Equal("MainPanel: Idle", play.Line("MainPanel"));
     }
 
     [Fact]
