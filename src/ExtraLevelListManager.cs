@@ -70,6 +70,8 @@ public class ExtraLevelListManager : MonoBehaviour {
             panelAnim.Play("Idle");
         }
 
+        // A state set by Play is only reported from the next frame.
+        yield return null;
         while(!panelAnim.GetCurrentAnimatorStateInfo(0).IsName("Idle")) {
             yield return null;
         }

@@ -119,7 +119,9 @@ public class LevelListManager : MonoBehaviour {
         }
 
         // Waits until the animator reaches the "Idle" state, which each entry animation is
-        // expected to end in.
+        // expected to end in. A state set by Play is only reported from the next frame, so the
+        // loop starts one frame later.
+        yield return null;
         while(!panelAnim.GetCurrentAnimatorStateInfo(0).IsName("Idle")) {
             yield return null;
         }
