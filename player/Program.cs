@@ -97,11 +97,17 @@ public static class Program
         { "up", new Vector2(0, 200) }, { "down", new Vector2(0, -200) }, { "left", new Vector2(-200, 0) }, { "right", new Vector2(200, 0) },
     };
 
-    /// <summary>A mouse drag from the middle of the board's touch area, over three frames.</summary>
+    /// <summary>A mouse drag from the middle of the board's touch area.</summary>
     static string Swipe(string direction)
     {
         if (!directions.TryGetValue(direction, out Vector2 delta)) return "swipe up, down, left or right\n";
-        Vector2 start = Scenes.SwipeStart;
+        Drag(Scenes.SwipeStart, delta);
+        return "";
+    }
+
+    /// <summary>A mouse drag from this point by this much, over three frames; then the game runs 3 s.</summary>
+    public static void Drag(Vector2 start, Vector2 delta)
+    {
         Input.SetMouse(start, true);
         Runtime.Frame();
         Input.SetMouse(start + delta, true);
@@ -109,7 +115,6 @@ public static class Program
         Input.SetMouse(start + delta, false);
         Runtime.Frame();
         Runtime.Run(3f);
-        return "";
     }
 
     /// <summary>

@@ -147,10 +147,9 @@ public class InputManager : MonoBehaviour
         correctX = mainFieldArea.rect.x * Screen.width / referX;
         correctY = mainFieldArea.rect.y * Screen.height / referY;
         correctWidth = mainFieldArea.rect.width * Screen.width / referX;
-        // The height is also multiplied twice by the ratio of the reference aspect to the screen
-        // aspect. When both aspects match, that factor is 1.
+        // The height is also multiplied by the ratio of the reference aspect to the screen aspect,
+        // so it scales as the width does. When both aspects match, that factor is 1.
         correctHeight = mainFieldArea.rect.height * Screen.height / referY *
-                        (referY / referX / (screenHeight / screenWidth)) *
                         (referY / referX / (screenHeight / screenWidth));
         // This is computed once in Start, so the area does not follow later changes to resolution
         // or orientation.

@@ -38,10 +38,8 @@ public class ToturialInputManager : MonoBehaviour
 		correctX = mainFieldArea.rect.x * Screen.width / referX;
 		correctY = mainFieldArea.rect.y * Screen.height / referY;
 		correctWidth = mainFieldArea.rect.width * Screen.width / referX;
-		// The height gets the aspect correction twice; per the note below, this only holds on
-		// screens taller in ratio than the reference.
-		correctHeight = mainFieldArea.rect.height * Screen.height / referY * (referY / referX / (screenHeight / screenWidth))
-							* (referY / referX / (screenHeight / screenWidth));
+		// The height gets the aspect correction once, so it scales as the width does.
+		correctHeight = mainFieldArea.rect.height * Screen.height / referY * (referY / referX / (screenHeight / screenWidth));
 		//タイトル部分を除いた盤面領域を実際のスマホの大きさに合わせて修正
 		//ここでの補正は　盤面サイズ（550 * 550）よりも、スマホ画面サイズの方が比率的に大きい時のみの補正なので
 		//上の公式はスマホ画面の比率が縦に長いならば常に成り立つ

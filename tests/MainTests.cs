@@ -68,6 +68,16 @@ public class MainTests
     }
 
     [Fact]
+    public void OnAScreenTallerInShapeThanTheReferenceASwipeFromNearTheBoardsTopMoves()
+    {
+        using var play = new Play();
+        play.Do("tap LevelListButton");
+        play.TapWithReference("Level1", new Vector2(1080, 1620));
+        Program.Drag(new Vector2(540, 1000), new Vector2(200, 0));
+        Assert.Equal(LevelOneInColumn(5), play.Board());
+    }
+
+    [Fact]
     public void RestartAndRestartOnTheClearPanelBringBackTheStartBoard()
     {
         using var play = OpenLevelOne();

@@ -5,6 +5,8 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 // The engine stand-in is global, so tests run one at a time.
@@ -66,6 +68,19 @@ public sealed class Play : IDisposable
     public static string[] Swipes(string path)
     {
         return path.Select(move => "swipe " + new[] { "up", "down", "left", "right" }["UDLR".IndexOf(move)]).ToArray();
+    }
+
+    /// <summary>
+    /// Taps this button and, once its scene is loaded and before it starts, gives its canvas this
+    /// reference resolution, as on a screen of another shape; then the game runs 3 s.
+    /// </summary>
+    public void TapWithReference(string button, Vector2 referenceResolution)
+    {
+        string scene = SceneManager.GetActiveScene().name;
+        Find<Button>(button).onClick.Invoke();
+        while (SceneManager.GetActiveScene().name == scene) Runtime.Frame();
+        Find<CanvasScaler>("Canvas").referenceResolution = referenceResolution;
+        Runtime.Run(3f);
     }
 
     int[,] levelOneBoard;
