@@ -17,22 +17,22 @@ public class AudioManager:MonoBehaviour {
 			return;
 		}
 		DontDestroyOnLoad(gameObject);
-		var num = 0;
-		while(num < (sounds.Length)) {
-			sounds[num].source = gameObject.AddComponent<AudioSource>();
-			sounds[num].source.clip = sounds[num].clip;
-			sounds[num].source.pitch = sounds[num].pitch;
-			sounds[num].source.volume = sounds[num].volume;
-			sounds[num].source.loop = sounds[num].loop;
-			num++;
+		var i = 0;
+		while(i < sounds.Length) {
+			sounds[i].source = gameObject.AddComponent<AudioSource>();
+			sounds[i].source.clip = sounds[i].clip;
+			sounds[i].source.pitch = sounds[i].pitch;
+			sounds[i].source.volume = sounds[i].volume;
+			sounds[i].source.loop = sounds[i].loop;
+			i++;
 		}
 	}
 
 	public void PlaySound(string name) {
-		// Matches by exact name; an unknown name leaves actor null and Play throws.
-		var actor = Array.Find(sounds, delegate(Sound sound) {
+		// Matches by exact name; an unknown name leaves match null and Play throws.
+		var match = Array.Find(sounds, delegate(Sound sound) {
 			return sound.name == name;
 		});
-		actor.source.Play();
+		match.source.Play();
 	}
 }

@@ -8,7 +8,7 @@ public class ColorToggleManager:MonoBehaviour {
 	/// Expects scene objects named "Color0" to "Color8".
 	/// </summary>
 	private void Awake() {
-		for (var i = 0; i < (colorToggle.Length); ++i)
+		for (var i = 0; i < colorToggle.Length; ++i)
 			colorToggle[i] = GameObject.Find(string.Format("Color{0}", i)).GetComponent<Toggle>();
 	}
 
