@@ -181,8 +181,8 @@ public class CoverManager : MonoBehaviour
 		}
 		UpdateClearChallengeTotalRatioText();
 		currentProgressLevel.text = PlayerPrefs.GetInt("CurrentProgressLevel", 1).ToString();
-		// Writing the value back makes sure the key exists for the later read without a default at
-		// 266.
+		// Writing the value back makes sure the key exists for the later read without a default
+		// below.
 		PlayerHintPoints.PlayerHintPointsNumber = PlayerPrefs.GetInt("PlayerHintPoints", 0);
 		PlayerPrefs.SetInt("PlayerHintPoints", PlayerHintPoints.PlayerHintPointsNumber);
 		mainCanvas.renderMode = RenderMode.ScreenSpaceOverlay;
@@ -269,7 +269,8 @@ public class CoverManager : MonoBehaviour
 		{
 			yield return null;
 		}
-		// This relies on the totals summed at 169: all 100 levels cleared and all 100 goals met.
+		// This relies on the totals summed by UpdateClearChallengeTotalRatioText: all 100 levels
+		// cleared and all 100 goals met.
 		if (PlayerPrefs.GetInt("LicenseOfExtraLevel01", 0) == 0 &&
 		totalClearCount == 100 && totalChallengeAchieveCount == 100)
 		{

@@ -1973,8 +1973,8 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Mirror of MakeRowMoveRight's counterpart for rows: tiles slide toward column 5, and -8 is
-    /// the accepting one-way number.
+    /// Mirror of MakeRowMoveLeft: tiles slide toward column 5, and -8 is the accepting one-way
+    /// number.
     /// </summary>
     void MakeRowMoveRight(Tile[] LineOfTiles, int index)
     {
