@@ -1014,24 +1014,24 @@ public class CoverManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Scans left to right. temp counts how far the current object has travelled, so its live slot
-	/// is i+temp, and it is cached under its landing cell.
+	/// Scans left to right. step counts how far the current object has travelled, so its live slot
+	/// is i+step, and it is cached under its landing cell.
 	/// </summary>
 	private void MakeRowMoveLeft()
 	{
-		int temp = 0;
+		int step = 0;
 		for (int i = 0; i < (allTiles.Length - 1); i++)
 		{
 			if (TileOrOneWayTileIsReplaceable(allTiles, i, -7) &&
 				TileIsMovableAndTagIsItSelfOrOneWay(allTiles, i + 1, "◄"))
 			{
 				MoveTileFromTo(allTiles, i + 1, i);
-				UpdateStartEndPositionOfLeftMoveRow(allTiles, i, temp);
-				temp++;
+				UpdateStartEndPositionOfLeftMoveRow(allTiles, i, step);
+				step++;
 				if (i == 0)
 				{
-					cacheAllMovableTileObjects[i] = allMovableTileObjects[i + temp];
-					temp = 0;
+					cacheAllMovableTileObjects[i] = allMovableTileObjects[i + step];
+					step = 0;
 				}
 				else if (TileOrOneWayTileIsReplaceable(allTiles, (i - 1), -7) ||
 						 allTiles[i - 1].Number == 1 && allTiles[i].Number == 1)
@@ -1047,32 +1047,32 @@ public class CoverManager : MonoBehaviour
 					}
 					else
 					{
-						cacheAllMovableTileObjects[i] = allMovableTileObjects[i + temp];
-						temp = 0;
+						cacheAllMovableTileObjects[i] = allMovableTileObjects[i + step];
+						step = 0;
 					}
 				}
 				else
 				{
-					cacheAllMovableTileObjects[i] = allMovableTileObjects[i + temp];
-					temp = 0;
+					cacheAllMovableTileObjects[i] = allMovableTileObjects[i + step];
+					step = 0;
 				}
 			}
 			else if (allTiles[i].Number == 1 && TileTagIfHaveOneWayIsThat(allTiles, i, "◄") &&
 					 allTiles[i + 1].Number == 1 && TileIsMovableAndTagIsItSelfOrOneWay(allTiles, i + 1, "◄"))
 			{
 				MergeTileFromTo(allTiles, i + 1, i);
-				UpdateStartEndPositionOfLeftMoveRow(allTiles, i, temp);
-				temp++;
-				if (temp == 1)
+				UpdateStartEndPositionOfLeftMoveRow(allTiles, i, step);
+				step++;
+				if (step == 1)
 				{
 					cacheAllMovableTileObjects[i] = allMovableTileObjects[i];
-					cacheAllMovableTileObjects[i] = allMovableTileObjects[i + temp];
+					cacheAllMovableTileObjects[i] = allMovableTileObjects[i + step];
 				}
 				else
 				{
-					cacheAllMovableTileObjects[i] = allMovableTileObjects[i + temp];
+					cacheAllMovableTileObjects[i] = allMovableTileObjects[i + step];
 				}
-				temp = 0;
+				step = 0;
 			}
 			else
 			{
@@ -1097,18 +1097,18 @@ public class CoverManager : MonoBehaviour
 	/// </summary>
 	private void MakeRowMoveRight()
 	{
-		int temp = 0;
+		int step = 0;
 		for (int i = (allTiles.Length - 1); i > 0; i--)
 		{
 			if (TileOrOneWayTileIsReplaceable(allTiles, i, -8) && TileIsMovableAndTagIsItSelfOrOneWay(allTiles, i - 1, "►"))
 			{
 				MoveTileFromTo(allTiles, i - 1, i);
-				UpdateStartEndPositionOfRightMoveRow(allTiles, i, temp);
-				temp++;
+				UpdateStartEndPositionOfRightMoveRow(allTiles, i, step);
+				step++;
 				if (i == (allTiles.Length - 1))
 				{
-					cacheAllMovableTileObjects[i] = allMovableTileObjects[i - temp];
-					temp = 0;
+					cacheAllMovableTileObjects[i] = allMovableTileObjects[i - step];
+					step = 0;
 				}
 				else if (TileOrOneWayTileIsReplaceable(allTiles, (i + 1), -8) ||
 						 allTiles[i + 1].Number == 1 && allTiles[i].Number == 1)
@@ -1119,32 +1119,32 @@ public class CoverManager : MonoBehaviour
 					}
 					else
 					{
-						cacheAllMovableTileObjects[i] = allMovableTileObjects[i - temp];
-						temp = 0;
+						cacheAllMovableTileObjects[i] = allMovableTileObjects[i - step];
+						step = 0;
 					}
 				}
 				else
 				{
-					cacheAllMovableTileObjects[i] = allMovableTileObjects[i - temp];
-					temp = 0;
+					cacheAllMovableTileObjects[i] = allMovableTileObjects[i - step];
+					step = 0;
 				}
 			}
 			else if (allTiles[i].Number == 1 && TileTagIfHaveOneWayIsThat(allTiles, i, "►") &&
 					 allTiles[i - 1].Number == 1 && TileIsMovableAndTagIsItSelfOrOneWay(allTiles, i - 1, "►"))
 			{
 				MergeTileFromTo(allTiles, i - 1, i);
-				UpdateStartEndPositionOfRightMoveRow(allTiles, i, temp);
-				temp++;
-				if (temp == 1)
+				UpdateStartEndPositionOfRightMoveRow(allTiles, i, step);
+				step++;
+				if (step == 1)
 				{
 					cacheAllMovableTileObjects[i] = allMovableTileObjects[i];
-					cacheAllMovableTileObjects[i] = allMovableTileObjects[i - temp];
+					cacheAllMovableTileObjects[i] = allMovableTileObjects[i - step];
 				}
 				else
 				{
-					cacheAllMovableTileObjects[i] = allMovableTileObjects[i - temp];
+					cacheAllMovableTileObjects[i] = allMovableTileObjects[i - step];
 				}
-				temp = 0;
+				step = 0;
 			}
 			else
 			{

@@ -959,13 +959,13 @@ public class TutorialManager : MonoBehaviour {
 	}
 
 	void MakeColumnMoveUp (Tile[] LineOfTiles, int index) {
-		int someNotMoveTileNumber = 0;
+		int step = 0;
 		for (int i = 0; i < LineOfTiles.Length - 1; i++) { // 遍历到第五个， LineOfTiles.Length-1
 			// 移动方块
 			if (TileOrOneWayTileIsReplaceable (LineOfTiles, i, -5) && TileIsMovableAndTagIsItSelfOrOneWay (LineOfTiles, i + 1, "▲")) {
 				MoveTileFromTo (LineOfTiles, i + 1, i);
 
-				UpdateStartEndPositionOfUpMoveColumn (LineOfTiles, index, i, someNotMoveTileNumber);
+				UpdateStartEndPositionOfUpMoveColumn (LineOfTiles, index, i, step);
 
 				// 进行移动
 				moveMade = true;
@@ -973,13 +973,13 @@ public class TutorialManager : MonoBehaviour {
 				// This counts how many cells the current tile has travelled in this pass. The
 				// cache entry takes the object from i plus this count, which is the cell where the
 				// tile started.
-				someNotMoveTileNumber++;
+				step++;
 
 				if (i == 0) {
 					// Row 0 is the end of the slide, so the chain ends here and the counter is
 					// cleared.
-					cacheAllMovableTileObjects [i, index] = allMovableTileObjects [i + someNotMoveTileNumber, index];
-					someNotMoveTileNumber = 0;
+					cacheAllMovableTileObjects [i, index] = allMovableTileObjects [i + step, index];
+					step = 0;
 				} else {
 					// if next tile is belong one way:up, don't cache tile object at this column index
 					if (TileOrOneWayTileIsReplaceable (LineOfTiles, i - 1, -5) || (LineOfTiles [i - 1].Number == 1 && LineOfTiles [i].Number == 1)) { // try to find one way:up and special tile
@@ -994,31 +994,31 @@ public class TutorialManager : MonoBehaviour {
 							}
 						}
 					}
-					cacheAllMovableTileObjects [i, index] = allMovableTileObjects [i + someNotMoveTileNumber, index];
-					someNotMoveTileNumber = 0;
+					cacheAllMovableTileObjects [i, index] = allMovableTileObjects [i + step, index];
+					step = 0;
 				}
 			}
 			// 合并方块
 			else if ((LineOfTiles [i].Number == 1 && TileTagIfHaveOneWayIsThat (LineOfTiles, i, "▲")) && LineOfTiles [i + 1].Number == 1 && TileIsMovableAndTagIsItSelfOrOneWay (LineOfTiles, i + 1, "▲")) {
 				MergeTileFromTo (LineOfTiles, i + 1, i);
 
-				UpdateStartEndPositionOfUpMoveColumn (LineOfTiles, index, i, someNotMoveTileNumber);
+				UpdateStartEndPositionOfUpMoveColumn (LineOfTiles, index, i, step);
 
 				// 进行移动
 				moveMade = true;
 				// Any merge schedules a lesson reset once the move finishes.
 				PublicInfo.WillResetTutorialTiles = true;
 
-				someNotMoveTileNumber++; // cacheAllMovableTileObjects[i + someNotMoveTileNumber, index] will lose tile object, because not serial
+				step++; // cacheAllMovableTileObjects[i + step, index] will lose tile object, because not serial
 
-				if (someNotMoveTileNumber == 1) {
+				if (step == 1) {
 					cacheAllMovableTileObjects [i, index] = allMovableTileObjects [i, index];
-					cacheAllMovableTileObjects [i, index] = allMovableTileObjects [i + someNotMoveTileNumber, index];
+					cacheAllMovableTileObjects [i, index] = allMovableTileObjects [i + step, index];
 				} else { // e.g. 1, _, 1, 1
-					cacheAllMovableTileObjects [i, index] = allMovableTileObjects [i + someNotMoveTileNumber, index];
+					cacheAllMovableTileObjects [i, index] = allMovableTileObjects [i + step, index];
 				}
 
-				someNotMoveTileNumber = 0;
+				step = 0;
 			} else {
 				if (TileNumberIsMovable (LineOfTiles, i)) { // if i == 0 && has one way:up tile, don't cache object
 					cacheAllMovableTileObjects [i, index] = allMovableTileObjects [i, index]; // make cache index equal to all movable index
@@ -1035,22 +1035,22 @@ public class TutorialManager : MonoBehaviour {
 	}
 
 	void MakeRowMoveLeft (Tile[] LineOfTiles, int index) {
-		int someNotMoveTileNumber = 0;
+		int step = 0;
 		for (int i = 0; i < LineOfTiles.Length - 1; i++) {
 			// 移动方块
 			if (TileOrOneWayTileIsReplaceable (LineOfTiles, i, -7) && TileIsMovableAndTagIsItSelfOrOneWay (LineOfTiles, i + 1, "◄")) {
 				MoveTileFromTo (LineOfTiles, i + 1, i);
 
-				UpdateStartEndPositionOfLeftMoveRow (LineOfTiles, index, i, someNotMoveTileNumber);
+				UpdateStartEndPositionOfLeftMoveRow (LineOfTiles, index, i, step);
 
 				// 进行移动
 				moveMade = true;
 
-				someNotMoveTileNumber++;
+				step++;
 
 				if (i == 0) {
-					cacheAllMovableTileObjects [index, i] = allMovableTileObjects [index, i + someNotMoveTileNumber];
-					someNotMoveTileNumber = 0;
+					cacheAllMovableTileObjects [index, i] = allMovableTileObjects [index, i + step];
+					step = 0;
 				} else {
 					// if next tile is belong one way:left, don't cache tile object at this row index
 					if (TileOrOneWayTileIsReplaceable (LineOfTiles, i - 1, -7) || (LineOfTiles [i - 1].Number == 1 && LineOfTiles [i].Number == 1)) { // try to find one way:left and special tile
@@ -1063,30 +1063,30 @@ public class TutorialManager : MonoBehaviour {
 							}
 						}
 					}
-					cacheAllMovableTileObjects [index, i] = allMovableTileObjects [index, i + someNotMoveTileNumber];
-					someNotMoveTileNumber = 0;
+					cacheAllMovableTileObjects [index, i] = allMovableTileObjects [index, i + step];
+					step = 0;
 				}
 			}
 			// 合并方块
 			else if ((LineOfTiles [i].Number == 1 && TileTagIfHaveOneWayIsThat (LineOfTiles, i, "◄")) && LineOfTiles [i + 1].Number == 1 && TileIsMovableAndTagIsItSelfOrOneWay (LineOfTiles, i + 1, "◄")) {
 				MergeTileFromTo (LineOfTiles, i + 1, i);
 
-				UpdateStartEndPositionOfLeftMoveRow (LineOfTiles, index, i, someNotMoveTileNumber);
+				UpdateStartEndPositionOfLeftMoveRow (LineOfTiles, index, i, step);
 
 				// 进行移动
 				moveMade = true;
 				PublicInfo.WillResetTutorialTiles = true;
 
-				someNotMoveTileNumber++; // cacheAllMovableTileObjects[i + someNotMoveTileNumber, index] will lose tile object, because not serial
+				step++; // cacheAllMovableTileObjects[i + step, index] will lose tile object, because not serial
 
-				if (someNotMoveTileNumber == 1) {
+				if (step == 1) {
 					cacheAllMovableTileObjects [index, i] = allMovableTileObjects [index, i];
-					cacheAllMovableTileObjects [index, i] = allMovableTileObjects [index, i + someNotMoveTileNumber];
+					cacheAllMovableTileObjects [index, i] = allMovableTileObjects [index, i + step];
 				} else { // e.g. 1, _, 1, 1
-					cacheAllMovableTileObjects [index, i] = allMovableTileObjects [index, i + someNotMoveTileNumber];
+					cacheAllMovableTileObjects [index, i] = allMovableTileObjects [index, i + step];
 				}
 
-				someNotMoveTileNumber = 0;
+				step = 0;
 			} else {
 				if (TileNumberIsMovable (LineOfTiles, i)) { // if i == 0 && has one way:left tile, don't cache object
 					cacheAllMovableTileObjects [index, i] = allMovableTileObjects [index, i]; // make cache index equal to all movable index
@@ -1101,23 +1101,23 @@ public class TutorialManager : MonoBehaviour {
 	}
 
 	void MakeColumnMoveDown (Tile[] LineOfTiles, int index) {
-		int someNotMoveTileNumber = 0;
+		int step = 0;
 		for (int i = LineOfTiles.Length - 1; i > 0; i--) {
 			// 移动方块
 			if (TileOrOneWayTileIsReplaceable (LineOfTiles, i, -6) && TileIsMovableAndTagIsItSelfOrOneWay (LineOfTiles, i - 1, "▼")) {
 				MoveTileFromTo (LineOfTiles, i - 1, i);
 
 				// MARK: Warning step is 1, 0 is cache start index and end index
-				UpdateStartEndPositionOfDownMoveColumn (LineOfTiles, index, i, someNotMoveTileNumber);
+				UpdateStartEndPositionOfDownMoveColumn (LineOfTiles, index, i, step);
 
 				// 进行移动
 				moveMade = true;
 
-				someNotMoveTileNumber++;
+				step++;
 
 				if (i == LineOfTiles.Length - 1) {
-					cacheAllMovableTileObjects [i, index] = allMovableTileObjects [i - someNotMoveTileNumber, index];
-					someNotMoveTileNumber = 0;
+					cacheAllMovableTileObjects [i, index] = allMovableTileObjects [i - step, index];
+					step = 0;
 				} else {
 					// if next tile is belong one way:down, don't cache tile object at this column index
 					if (TileOrOneWayTileIsReplaceable (LineOfTiles, i + 1, -6) || (LineOfTiles [i + 1].Number == 1 && LineOfTiles [i].Number == 1)) { // try to find one way:down and special tile
@@ -1130,30 +1130,30 @@ public class TutorialManager : MonoBehaviour {
 							}
 						}
 					}
-					cacheAllMovableTileObjects [i, index] = allMovableTileObjects [i - someNotMoveTileNumber, index];
-					someNotMoveTileNumber = 0;
+					cacheAllMovableTileObjects [i, index] = allMovableTileObjects [i - step, index];
+					step = 0;
 				}
 			}
 			// 合并方块
 			else if ((LineOfTiles [i].Number == 1 && TileTagIfHaveOneWayIsThat (LineOfTiles, i, "▼")) && LineOfTiles [i - 1].Number == 1 && TileIsMovableAndTagIsItSelfOrOneWay (LineOfTiles, i - 1, "▼")) {
 				MergeTileFromTo (LineOfTiles, i - 1, i);
 
-				UpdateStartEndPositionOfDownMoveColumn (LineOfTiles, index, i, someNotMoveTileNumber);
+				UpdateStartEndPositionOfDownMoveColumn (LineOfTiles, index, i, step);
 
 				// 进行移动
 				moveMade = true;
 				PublicInfo.WillResetTutorialTiles = true;
 
-				someNotMoveTileNumber++; // cacheAllMovableTileObjects[i + someNotMoveTileNumber, index] will lose tile object, because not serial
+				step++; // cacheAllMovableTileObjects[i + step, index] will lose tile object, because not serial
 
-				if (someNotMoveTileNumber == 1) {
+				if (step == 1) {
 					cacheAllMovableTileObjects [i, index] = allMovableTileObjects [i, index];
-					cacheAllMovableTileObjects [i, index] = allMovableTileObjects [i - someNotMoveTileNumber, index];
+					cacheAllMovableTileObjects [i, index] = allMovableTileObjects [i - step, index];
 				} else { // e.g. 1, _, 1, 1
-					cacheAllMovableTileObjects [i, index] = allMovableTileObjects [i - someNotMoveTileNumber, index];
+					cacheAllMovableTileObjects [i, index] = allMovableTileObjects [i - step, index];
 				}
 
-				someNotMoveTileNumber = 0;
+				step = 0;
 			} else {
 				if (TileNumberIsMovable (LineOfTiles, i)) { // if i == 0 && has one way:up tile, don't cache object
 					cacheAllMovableTileObjects [i, index] = allMovableTileObjects [i, index]; // make cache index equal to all movable index
@@ -1169,23 +1169,23 @@ public class TutorialManager : MonoBehaviour {
 	}
 
 	void MakeRowMoveRight (Tile[] LineOfTiles, int index) {
-		int someNotMoveTileNumber = 0;
+		int step = 0;
 		for (int i = LineOfTiles.Length - 1; i > 0; i--) {
 			// 移动方块
 			if (TileOrOneWayTileIsReplaceable (LineOfTiles, i, -8) && TileIsMovableAndTagIsItSelfOrOneWay (LineOfTiles, i - 1, "►")) {
 				MoveTileFromTo (LineOfTiles, i - 1, i);
 
 				// MARK: Warning step is 1, 0 is cache start index and end index
-				UpdateStartEndPositionOfRightMoveRow (LineOfTiles, index, i, someNotMoveTileNumber);
+				UpdateStartEndPositionOfRightMoveRow (LineOfTiles, index, i, step);
 
 				// 进行移动
 				moveMade = true;
 
-				someNotMoveTileNumber++;
+				step++;
 
 				if (i == LineOfTiles.Length - 1) {
-					cacheAllMovableTileObjects [index, i] = allMovableTileObjects [index, i - someNotMoveTileNumber];
-					someNotMoveTileNumber = 0;
+					cacheAllMovableTileObjects [index, i] = allMovableTileObjects [index, i - step];
+					step = 0;
 				} else {
 					// if next tile is {special tile,static block, timer clock or some one way block}, don't cache tile object at this row index
 					if (TileOrOneWayTileIsReplaceable (LineOfTiles, i + 1, -8) || (LineOfTiles [i + 1].Number == 1 && LineOfTiles [i].Number == 1)) { // try to find one way:right and special tile
@@ -1196,30 +1196,30 @@ public class TutorialManager : MonoBehaviour {
 							}
 						}
 					}
-					cacheAllMovableTileObjects [index, i] = allMovableTileObjects [index, i - someNotMoveTileNumber];
-					someNotMoveTileNumber = 0;
+					cacheAllMovableTileObjects [index, i] = allMovableTileObjects [index, i - step];
+					step = 0;
 				}
 			}
 			// 合并方块
 			else if ((LineOfTiles [i].Number == 1 && TileTagIfHaveOneWayIsThat (LineOfTiles, i, "►")) && LineOfTiles [i - 1].Number == 1 && TileIsMovableAndTagIsItSelfOrOneWay (LineOfTiles, i - 1, "►")) {
 				MergeTileFromTo (LineOfTiles, i - 1, i);
 
-				UpdateStartEndPositionOfRightMoveRow (LineOfTiles, index, i, someNotMoveTileNumber);
+				UpdateStartEndPositionOfRightMoveRow (LineOfTiles, index, i, step);
 
 				// 进行移动
 				moveMade = true;
 				PublicInfo.WillResetTutorialTiles = true;
 
-				someNotMoveTileNumber++; // cacheAllMovableTileObjects[i + someNotMoveTileNumber, index] will lose tile object, because not serial
+				step++; // cacheAllMovableTileObjects[i + step, index] will lose tile object, because not serial
 
-				if (someNotMoveTileNumber == 1) {
+				if (step == 1) {
 					cacheAllMovableTileObjects [index, i] = allMovableTileObjects [index, i];
-					cacheAllMovableTileObjects [index, i] = allMovableTileObjects [index, i - someNotMoveTileNumber];
+					cacheAllMovableTileObjects [index, i] = allMovableTileObjects [index, i - step];
 				} else { // e.g. 1, _, 1, 1
-					cacheAllMovableTileObjects [index, i] = allMovableTileObjects [index, i - someNotMoveTileNumber];
+					cacheAllMovableTileObjects [index, i] = allMovableTileObjects [index, i - step];
 				}
 
-				someNotMoveTileNumber = 0;
+				step = 0;
 			} else {
 				if (TileNumberIsMovable (LineOfTiles, i)) { // if i == 0 && has one way:right tile, don't cache object
 					cacheAllMovableTileObjects [index, i] = allMovableTileObjects [index, i]; // make cache index equal to all movable index
