@@ -708,12 +708,12 @@ public class CoverManager : MonoBehaviour
 		GenerateNumberList(0, 6);
 		// The shuffle makes the tiles pop in at random.
 		numberList.Shuffle<int>();
-		foreach (int item in numberList)
+		foreach (int randIndex in numberList)
 		{
 			// A cell that already holds its blueprint value gets no new object but still counts
 			// down. In the demo's second layout cell 0 already holds 2 after the left move, so it
 			// is kept.
-			if (tileListInBoard[item].Number == numberListInBluePrint[item])
+			if (tileListInBoard[randIndex].Number == numberListInBluePrint[randIndex])
 			{
 				// The final decrement is held back by waitAfterGenerateTile, so pollers see zero
 				// only after that pause.
@@ -724,23 +724,23 @@ public class CoverManager : MonoBehaviour
 				notGenerateTileCount--;
 				continue;
 			}
-			tileListInBoard[item].Number = numberListInBluePrint[item];
-			if (tileListInBoard[item].Number != 0)
+			tileListInBoard[randIndex].Number = numberListInBluePrint[randIndex];
+			if (tileListInBoard[randIndex].Number != 0)
 			{
 				// Numbers -5 to -10 go on the fixed layer. Non-zero values of -4 and above, plus
 				// -11 and -12, go on the movable layer, and any other value gets no object.
-				if ((tileListInBoard[item].Number <= -5 && tileListInBoard[item].Number >= -9) ||
-					tileListInBoard[item].Number == -10)
+				if ((tileListInBoard[randIndex].Number <= -5 && tileListInBoard[randIndex].Number >= -9) ||
+					tileListInBoard[randIndex].Number == -10)
 				{
-					allFixedTileObjects[tileListInBoard[item].indCol] = GenerateTileObject(tileListInBoard[item], fixedTileObjects);
-					allFixedTileObjects[tileListInBoard[item].indCol].GetComponent<Animator>().Play("Appear");
+					allFixedTileObjects[tileListInBoard[randIndex].indCol] = GenerateTileObject(tileListInBoard[randIndex], fixedTileObjects);
+					allFixedTileObjects[tileListInBoard[randIndex].indCol].GetComponent<Animator>().Play("Appear");
 					yield return new WaitForSeconds(waitBetweenGenerateTile);
 				}
-				else if ((tileListInBoard[item].Number >= -4 && tileListInBoard[item].Number != 0) ||
-						 (tileListInBoard[item].Number == -11 || tileListInBoard[item].Number == -12))
+				else if ((tileListInBoard[randIndex].Number >= -4 && tileListInBoard[randIndex].Number != 0) ||
+						 (tileListInBoard[randIndex].Number == -11 || tileListInBoard[randIndex].Number == -12))
 				{
-					allMovableTileObjects[tileListInBoard[item].indCol] = GenerateTileObject(tileListInBoard[item], movableTileObjects);
-					allMovableTileObjects[tileListInBoard[item].indCol].GetComponent<Animator>().Play("Appear");
+					allMovableTileObjects[tileListInBoard[randIndex].indCol] = GenerateTileObject(tileListInBoard[randIndex], movableTileObjects);
+					allMovableTileObjects[tileListInBoard[randIndex].indCol].GetComponent<Animator>().Play("Appear");
 					yield return new WaitForSeconds(waitBetweenGenerateTile);
 				}
 			}

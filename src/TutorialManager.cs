@@ -540,17 +540,17 @@ public class TutorialManager : MonoBehaviour {
 		// random order. Each value is a row-major index into both tileListInBoard and
 		// numberListInBluePrint.
 		for (int i = 0; i < numberList.Count; i++) {
-			int j = numberList [i];
-			tileListInBoard [j].Number = numberListInBluePrint [j];
+			int randIndex = numberList [i];
+			tileListInBoard [randIndex].Number = numberListInBluePrint [randIndex];
 
-			if (tileListInBoard [j].Number != 0) {
+			if (tileListInBoard [randIndex].Number != 0) {
 				if (IsResetAll) {
 					// Fixed objects (-5..-10 and -13) are only spawned on a full reset. A partial
 					// reset keeps the fixed objects already on the board and re-creates only the
 					// movable ones.
-					if ((tileListInBoard [j].Number <= -5 && tileListInBoard [j].Number >= -10) || tileListInBoard [j].Number == -13) {
-						allFixedTileObjects [tileListInBoard [j].indRow, tileListInBoard [j].indCol] = GenerateTileObject (tileListInBoard [j], fixedTileObjects);
-						allFixedTileObjects [tileListInBoard [j].indRow, tileListInBoard [j].indCol].GetComponent<Animator> ().Play ("Appear");
+					if ((tileListInBoard [randIndex].Number <= -5 && tileListInBoard [randIndex].Number >= -10) || tileListInBoard [randIndex].Number == -13) {
+						allFixedTileObjects [tileListInBoard [randIndex].indRow, tileListInBoard [randIndex].indCol] = GenerateTileObject (tileListInBoard [randIndex], fixedTileObjects);
+						allFixedTileObjects [tileListInBoard [randIndex].indRow, tileListInBoard [randIndex].indCol].GetComponent<Animator> ().Play ("Appear");
 
 						// The pause comes only when the remaining count is even, so tiles appear
 						// in pairs. Starting from 36, it pauses at 36, 34, 32 and so on, but only
@@ -565,9 +565,9 @@ public class TutorialManager : MonoBehaviour {
 					}
 				}
 
-				if ((tileListInBoard [j].Number >= -4 && tileListInBoard [j].Number != 0) || tileListInBoard [j].Number == -11 || tileListInBoard [j].Number == -12) {
-					allMovableTileObjects [tileListInBoard [j].indRow, tileListInBoard [j].indCol] = GenerateTileObject (tileListInBoard [j], movableTileObjects);
-					allMovableTileObjects [tileListInBoard [j].indRow, tileListInBoard [j].indCol].GetComponent<Animator> ().Play ("Appear");
+				if ((tileListInBoard [randIndex].Number >= -4 && tileListInBoard [randIndex].Number != 0) || tileListInBoard [randIndex].Number == -11 || tileListInBoard [randIndex].Number == -12) {
+					allMovableTileObjects [tileListInBoard [randIndex].indRow, tileListInBoard [randIndex].indCol] = GenerateTileObject (tileListInBoard [randIndex], movableTileObjects);
+					allMovableTileObjects [tileListInBoard [randIndex].indRow, tileListInBoard [randIndex].indCol].GetComponent<Animator> ().Play ("Appear");
 
 					if (notGenerateTileCount % 2 == 0) {
 						yield return new WaitForSeconds (waitBetweenGenerateTile);
