@@ -373,9 +373,9 @@ public class GameManager : MonoBehaviour
     {
         button.GetComponent<Button>().enabled = enabled;
         button.GetComponentInChildren<Image>(true).color = color;
-        Text[] textColor = button.GetComponentsInChildren<Text>();
-        for (int i = 0; i < textColor.Length; i++) {
-            textColor[i].color = color;
+        Text[] childTexts = button.GetComponentsInChildren<Text>();
+        for (int i = 0; i < childTexts.Length; i++) {
+            childTexts[i].color = color;
         }
     }
 
